@@ -278,13 +278,13 @@ namespace PinUpForms
 
 			if( m_isHueSlider )
 			{
-				HSVDrawing.DrawRainbow( g, ref rectSlider, m_Saturation, m_Brightness );
+				Module.DrawHueBar( g, ref rectSlider, m_Saturation, m_Brightness );
 			}
 			else
 			{
 				Color maxColor = m_maxColor;
 				Color minColor = m_minColor;
-				HSVDrawing.DrawGradient( g, ref rectSlider, minColor, maxColor, m_isHorizontal ? 0 : 1 );
+				Module.DrawGradient( g, ref rectSlider, minColor, maxColor, m_isHorizontal ? 0u : 1u );
 			}
 
 			// The dark outer and light inner outlines form the sunken frame around the gradient.

@@ -123,7 +123,7 @@ namespace PinUpForms
 		{
 			get
 			{
-				Color c = getColor( location.X, location.Y );
+				Color c = getColor( location.Y, location.X );
 				return c;
 			}
 

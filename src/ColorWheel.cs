@@ -42,7 +42,7 @@ namespace PinUpForms
 					m_hue = value;
 					// The distance handed over is the radius scaled by saturation: radius 48 at
 					// saturation 0.5 gives 24.
-					m_cursorPos = Module.gk(m_hue, (double)m_radius*m_saturation, m_centerPoint);
+					m_cursorPos = Module.PointOnCircle(m_hue, (double)m_radius*m_saturation, m_centerPoint);
 					m_color = Module.HSVToRGB(m_hue, m_saturation, m_brightness, 255);
 					Invalidate();
 				}
@@ -65,7 +65,7 @@ namespace PinUpForms
 				if (m_saturation != value)
 				{
 					m_saturation = value;
-					m_cursorPos = Module.gk(m_hue, (double)m_radius*m_saturation, m_centerPoint);
+					m_cursorPos = Module.PointOnCircle(m_hue, (double)m_radius*m_saturation, m_centerPoint);
 					m_color = Module.HSVToRGB(m_hue, m_saturation, m_brightness, 255);
 					Invalidate();
 				}
@@ -192,7 +192,7 @@ namespace PinUpForms
 				
 				// Recomputed from hue and saturation on every paint, so this overrides the rim
 				// position set in PositionToColor.
-				m_cursorPos = Module.gk(m_hue, m_radius*m_saturation, m_centerPoint);
+				m_cursorPos = Module.PointOnCircle(m_hue, m_radius*m_saturation, m_centerPoint);
 				// A black 3x3 box around a white centre stays visible on any wheel colour.
 				grfx.DrawRectangle(Pens.Black, m_cursorPos.X - 1, m_cursorPos.Y - 1, 3, 3);
 				grfx.DrawRectangle(Pens.White, m_cursorPos.X, m_cursorPos.Y, 1, 1);
@@ -266,7 +266,7 @@ namespace PinUpForms
 
 			// precache points on circle's circumference for better performance
 			Point[] circle = new Point[1536];
-			Module.gl(circle, m_radius, center);
+			Module.CalcCirclePoints(circle, m_radius, center);
 
 			System.Drawing.Drawing2D.PathGradientBrush pthGrBrush = new System.Drawing.Drawing2D.PathGradientBrush(circle);
 			Color centerColor = Module.ScaleBrightness(Color.White, m_brightness);
@@ -278,7 +278,15 @@ namespace PinUpForms
 			colors.Initialize();
 
 			Module.CalcColors(colors, m_brightness);
-			pthGrBrush.SurroundColors = colors;
+			// libgdiplus blends a path gradient towards a single surround colour only, so the hues
+			// are laid down as solid wedges and the gradient fades the centre colour out over them.
+			SolidBrush wedgeBrush = new SolidBrush(centerColor);
+			for (int i = 0; i < circle.Length; i++)
+			{
+				wedgeBrush.Color = colors[i];
+				BmpGraphics.FillPolygon(wedgeBrush, new Point[] { center, circle[i], circle[(i + 1) % circle.Length] });
+			}
+			pthGrBrush.SurroundColors = new Color[] { Color.FromArgb(0, centerColor) };
 
 			// Drawn in bitmap coordinates from (0,0). Paint places the bitmap at m_wheelRect.
 			BmpGraphics.FillEllipse(pthGrBrush, 0, 0, m_wheelRect.Width, m_wheelRect.Height);
@@ -309,7 +317,7 @@ namespace PinUpForms
 			{
 				radius = 1.0;
 				// reposition to actual boundary
-				m_cursorPos = Module.gk(angle, m_radius, m_centerPoint);
+				m_cursorPos = Module.PointOnCircle(angle, m_radius, m_centerPoint);
 			}
 
 			// Assigns the fields directly, bypassing the setters. Callers invalidate themselves.

@@ -477,6 +477,31 @@ namespace PinUpForms
 				m_selectedIndecies.Add(index);
 		}
 
+		private bool AlreadySelected(int index)
+		{
+			return m_selectedIndecies.Contains(index);
+		}
+
+		private void ToggleSelectedIndex(int index)
+		{
+			if (AlreadySelected(index))
+				m_selectedIndecies.Remove(index);
+			else
+				m_selectedIndecies.Add(index);
+			Invalidate();
+		}
+
+		private void HilightSelection(Graphics grP)
+		{
+			// The 2 px pen is kept inside the cell, so neighbouring outlines do not overlap.
+			foreach (int index in m_selectedIndecies)
+			{
+				Point cell = ImageIndexToCell(index);
+				grP.DrawRectangle(m_hilightPen, cell.X * m_cellSize.Width + 1, cell.Y * m_cellSize.Height + 1,
+					m_cellSize.Width - 2, m_cellSize.Height - 2);
+			}
+		}
+
 		private void DrawDropShadow(Graphics grP, int left, int top, int width, int height, int offset)
 		{
 			Color shadow = Color.FromArgb(64, 0, 0, 0);

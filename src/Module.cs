@@ -22,6 +22,12 @@ internal unsafe partial class Module
 
   const uint REG_SZ = 1;
   const uint REG_BINARY = 3;
+  const uint KEY_WRITE = 0x00020006;
+
+  /// <summary>
+  /// Well below one byte step of a colour channel, 1/255.
+  /// </summary>
+  const double EqualTol = 0.00001;
 
   const int StrictConversion = 0;
   const int ConversionOk = 0;
@@ -333,6 +339,13 @@ internal unsafe partial class Module
     }
   }
 
+  public static Color HSVToRGB(double h, double s, double v, int alpha)
+  {
+    double r, g, b;
+    HSVToRGB(h, s, v, &r, &g, &b);
+    return Color.FromArgb(alpha, UnitToByte(r), UnitToByte(g), UnitToByte(b));
+  }
+
   public static Point PointOnCircle(double degrees, double radius, Point centerPoint)
   {
     double radians = degrees * (Math.PI / 180d);
@@ -618,6 +631,27 @@ internal unsafe partial class Module
     if (result != ConversionOk)
       return -result;
     return count;
+  }
+
+  /// <summary>
+  /// HKEY_CURRENT_USER, sign-extended as Windows defines it.
+  /// </summary>
+  public static IntPtr GetRegistryRoot()
+  {
+    return new IntPtr(unchecked((int)0x80000001));
+  }
+
+  /// <summary>
+  /// Creates or opens the subkey for writing; the caller closes it with RegCloseKey. Returns
+  /// IntPtr.Zero on failure.
+  /// </summary>
+  public static IntPtr CreateRegistryKey(IntPtr root, char* subKey)
+  {
+    IntPtr key;
+    uint disposition;
+    if (RegCreateKeyExW(root, subKey, 0u, null, 0u, KEY_WRITE, IntPtr.Zero, &key, &disposition) != 0)
+      return IntPtr.Zero;
+    return key;
   }
 
   public static bool WriteRegistryString(char* szSection, char* szName, char* nValue)

@@ -304,6 +304,61 @@ namespace PinUpForms
 				brushes[i].Dispose();
 		} // end OnPaintBackground.
 
+		/** Paint each row's cells from the row server, by their column's type. */
+		//-------------------------------------------------------------------------
+		protected override unsafe void OnPaint(PaintEventArgs e)
+		{
+			if (m_columnDefsP == null || m_rowServerP == null)
+				return;
+
+			Graphics gP = e.Graphics;
+			SolidBrush textBrush = new SolidBrush(ForeColor);
+			StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+			format.LineAlignment = StringAlignment.Center;
+
+			for (int row=0; row<m_numRows; row++)
+			{
+				for (int col=0; col<m_columnDefsP.Count; col++)
+				{
+					TableColumnDef colDefP = m_columnDefsP.GetColumnDef(col);
+					Rectangle rect = GetCellRect(row, col);
+					switch (colDefP.GetType())
+					{
+						case TableColumnDef.kColType_Text:
+							// The alignment codes 0, 1 and 2 are StringAlignment's Near, Center and Far.
+							format.Alignment = (StringAlignment)colDefP.GetTextAlign();
+							gP.DrawString(m_rowServerP.GetCellText(row, col), Font, textBrush, rect, format);
+							break;
+						case TableColumnDef.kColType_Image:
+							Image image = m_rowServerP.GetCellImage(row, col);
+							if (image != null)
+								gP.DrawImageUnscaledAndClipped(image, rect);
+							break;
+						case TableColumnDef.kColType_HBITMAP:
+							// The row server keeps the bitmap; only the copy made here is freed.
+							IntPtr hBitmap = IntPtr.Zero;
+							if (m_rowServerP.GetCellBitmap(row, col, &hBitmap))
+							{
+								using (Image bitmap = Image.FromHbitmap(hBitmap))
+									gP.DrawImageUnscaledAndClipped(bitmap, rect);
+							}
+							break;
+						case TableColumnDef.kColType_CheckBox:
+						case TableColumnDef.kColType_RadioBtn:
+							// A 13-pixel button, centred in the cell.
+							Rectangle buttonRect = new Rectangle(rect.X + (rect.Width - 13) / 2, rect.Y + (rect.Height - 13) / 2, 13, 13);
+							ButtonState state = m_rowServerP.IsCellChecked(row, col) ? ButtonState.Checked : ButtonState.Normal;
+							if (colDefP.GetType() == TableColumnDef.kColType_CheckBox)
+								ControlPaint.DrawCheckBox(gP, buttonRect, state);
+							else
+								ControlPaint.DrawRadioButton(gP, buttonRect, state);
+							break;
+					}
+				}
+			}
+			textBrush.Dispose();
+		} // end OnPaint.
+
 		//-------------------------------------------------------------------------
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
@@ -323,10 +378,10 @@ namespace PinUpForms
 
 				if (e.Clicks == 1)
 				{
-					// The field is set directly, so no NumRows check applies and RowSelect is not
-					// raised.
+					// The field is set directly, so no NumRows check applies.
 					this.m_selectRow = row;
 					Invalidate();
+					FireRowSelect(row);
 					FireCellClick(row, col, e.Button);
 
 					// Begin drag if not right mouse button.
@@ -469,7 +524,7 @@ namespace PinUpForms
 			if (e.KeyChar == (char)Keys.Escape)
 			{
 				// Escape hides the box without writing the text back.
-				cellEditBox.Visible = false;
+				CancelCellEdit();
 				e.Handled = true;
 			}
 			else if (e.KeyChar == (char)Keys.Return)
