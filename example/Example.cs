@@ -116,8 +116,8 @@ class ExampleForm : Form
 		PageScrollPanel page = new PageScrollPanel();
 		page.Bounds = new Rectangle(440, 230, 300, 120);
 		page.BorderStyle = BorderStyle.FixedSingle;
-		Button remove = new Button();
-		remove.Text = "Remove me";
+		Label remove = new Label();
+		remove.Text = "Click to remove this label";
 		remove.AutoSize = true;
 		remove.Click += delegate { page.Controls.Remove(remove); };
 		page.Controls.Add(remove);

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using PinUpForms;
 using Xunit;
@@ -14,10 +15,11 @@ public class PageScrollPanelTests
 		panel.Controls.Add(child);
 		using (Form form = Show(panel))
 		{
+			MethodInfo isInputKey = typeof(PageScrollPanel).GetMethod("IsInputKey", BindingFlags.Instance | BindingFlags.NonPublic);
 			foreach (Keys key in new[] { Keys.Left, Keys.Right, Keys.Up, Keys.Down })
 			{
-				Assert.True((bool)typeof(PageScrollPanel).GetMethod("IsInputKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(panel, new object[] { key }));
-				Assert.True((bool)typeof(PageScrollPanel).GetMethod("IsInputKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(panel, new object[] { key | Keys.Shift }));
+				Assert.True((bool)isInputKey.Invoke(panel, new object[] { key }));
+				Assert.True((bool)isInputKey.Invoke(panel, new object[] { key | Keys.Shift }));
 			}
 
 			panel.AutoScrollPosition = Point.Empty;
