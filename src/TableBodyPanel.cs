@@ -316,7 +316,9 @@ namespace PinUpForms
 			StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
 			format.LineAlignment = StringAlignment.Center;
 
-			for (int row=0; row<m_numRows; row++)
+			// Only the rows that the clip rectangle touches are drawn.
+			int lastRow = Math.Min(m_numRows, e.ClipRectangle.Bottom / m_rowHeight + 1);
+			for (int row=e.ClipRectangle.Top / m_rowHeight; row<lastRow; row++)
 			{
 				for (int col=0; col<m_columnDefsP.Count; col++)
 				{
@@ -357,6 +359,7 @@ namespace PinUpForms
 				}
 			}
 			textBrush.Dispose();
+			format.Dispose();
 		} // end OnPaint.
 
 		//-------------------------------------------------------------------------

@@ -172,7 +172,6 @@ public class ColorTrayTests
 
 			// DoDragDrop returns only when the button comes up, so another thread moves and
 			// releases the real pointer while this one runs the form.
-			bool done = false;
 			Thread mouse = new Thread(delegate ()
 			{
 				XTest.MoveTo(from.X, from.Y);
@@ -186,10 +185,9 @@ public class ColorTrayTests
 				Thread.Sleep(200);
 				XTest.Button(false);
 				Thread.Sleep(300);
-				done = true;
 			});
 			mouse.Start();
-			while (!done)
+			while (mouse.IsAlive)
 			{
 				Application.DoEvents();
 				Thread.Sleep(10);
