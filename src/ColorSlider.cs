@@ -255,6 +255,7 @@ namespace PinUpForms
 			Color parentColor = Parent.BackColor;
 			SolidBrush brushBackground = new SolidBrush( parentColor );
 			g.FillRectangle( brushBackground, ClientRectangle );
+			brushBackground.Dispose();
 
 			rectSlider = new Rectangle();
 			// The 4 px inset along the slider and the Width or Height minus 9 match the position
@@ -274,6 +275,7 @@ namespace PinUpForms
 				bgRectSlider.Inflate( 1, 1 );
 				TextureBrush brushBackgoundImage = new TextureBrush( BackgroundImage );
 				g.FillRectangle( brushBackgoundImage, bgRectSlider );
+				brushBackgoundImage.Dispose();
 			}
 
 			if( m_isHueSlider )
@@ -396,9 +398,9 @@ namespace PinUpForms
 
 		private int LogPosToDevX( int value )
 		{
-			// This maps a value onto the inset track. With Width 100 and range 0..255, value 128
-			// gives 91 * 128 / 255 = 45.7, truncated to 45, plus 4 = 49.
-			int pos = (int) ( ( ( ClientRectangle.Width - 9 ) * value ) / (double)( m_max - m_min ) )  + 4;
+			// This maps a value onto the inset track, Min at its left end. With Width 100 and range
+			// 0..255, value 128 gives 91 * 128 / 255 = 45.7, truncated to 45, plus 4 = 49.
+			int pos = (int) ( ( ( ClientRectangle.Width - 9 ) * ( value - m_min ) ) / (double)( m_max - m_min ) )  + 4;
 			return pos;
 		}
 
@@ -413,9 +415,9 @@ namespace PinUpForms
 		private int DevXToLogPos( int xPos )
 		{
 			// This is the inverse of LogPosToDevX and truncates toward zero. x = 49 with Width 100
-			// gives 45 / 91 * 255 = 126.1, so 126 and not the 128 drawn there. Points left of the
-			// inset give negative results, which the Value setter clamps.
-			int logPos = (int)( (double)( xPos - 4 ) / (double)( ClientRectangle.Width - 9 ) * (double)( m_max - m_min ) );
+			// gives 45 / 91 * 255 = 126.1, so Min + 126 and not the Min + 128 drawn there. Points
+			// left of the inset give less than Min, which the Value setter clamps.
+			int logPos = m_min + (int)( (double)( xPos - 4 ) / (double)( ClientRectangle.Width - 9 ) * (double)( m_max - m_min ) );
 			return logPos;
 		}
 

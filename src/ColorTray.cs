@@ -247,6 +247,8 @@ namespace PinUpForms
 				}
 				x += xStep;
 			}
+			brush.Dispose();
+			blackPen.Dispose();
 		}
 
 		private void ColorTray_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)

@@ -155,12 +155,15 @@ namespace PinUpForms
 					m_radius*2, m_radius*2);
 
 				// The radius is 0 or less when the smaller side is under 6 px. No bitmap is kept
-				// then, and Paint draws nothing.
+				// then, and Paint draws nothing. The previous size's bitmap is freed either way.
+				if (m_wheelBmp != null)
+					m_wheelBmp.Dispose();
 				if (m_wheelRect.Width > 0 && m_wheelRect.Height > 0)
 				{
 					// stays until switched to different parent control
 					Graphics refGraphics = Graphics.FromHwnd(this.Handle);
 					m_wheelBmp = new Bitmap(m_wheelRect.Width, m_wheelRect.Height, refGraphics);
+					refGraphics.Dispose();
 					m_wheelDirty = true;
 				}
 				else
@@ -189,6 +192,7 @@ namespace PinUpForms
 				// A 2 px ring in the background colour covers the jagged edge of the filled wheel.
 				Pen circlePen = new Pen(this.BackColor, 2);
 				grfx.DrawEllipse(circlePen, m_wheelRect.Left, m_wheelRect.Top, m_wheelRect.Width - 1, m_wheelRect.Height);
+				circlePen.Dispose();
 				
 				// Recomputed from hue and saturation on every paint, so this overrides the rim
 				// position set in PositionToColor.
@@ -290,6 +294,9 @@ namespace PinUpForms
 
 			// Drawn in bitmap coordinates from (0,0). Paint places the bitmap at m_wheelRect.
 			BmpGraphics.FillEllipse(pthGrBrush, 0, 0, m_wheelRect.Width, m_wheelRect.Height);
+			wedgeBrush.Dispose();
+			pthGrBrush.Dispose();
+			BmpGraphics.Dispose();
 
 			m_wheelDirty = false;
 		}

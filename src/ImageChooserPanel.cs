@@ -278,10 +278,10 @@ namespace PinUpForms
 						else
 							length = cellHeight;
 
-						// Centring uses the full image size: a 60 px image in a 100 px cell gets
-						// an offset of 20.
-						x = (cellWidth - imageWidth)/2;
-						y = (cellHeight - imageHeight)/2;
+						// Centring uses the drawn size: a 60 px image in a 100 px cell gets an
+						// offset of 20, and an image larger than the cell fills it from its corner.
+						x = (cellWidth - width)/2;
+						y = (cellHeight - length)/2;
 
 						if (m_drawDropShadow)
 						{
@@ -295,19 +295,12 @@ namespace PinUpForms
 						{
 							caption = m_captions[j];
 
-							if (y < x)
-								delta = y;
-							else
-								delta = x;
-
-							if (y < x)
-								num = y;
-							else
-								num = x;
-							// With a 100x100 cell and a 60x80 image, x is 20 and y is 10, so the
-							// caption rectangle starts at top + 92, 2 px below the image, and is 8
-							// px tall.
-							RectangleF rect = new RectangleF(left, cellHeight + top - num + 2, cellWidth, cellHeight - delta - imageHeight - 2);
+							// The caption fills the space below the image, which is y tall.
+							delta = y;
+							num = y;
+							// With a 100x100 cell and a 60x80 image, y is 10, so the caption
+							// rectangle starts at top + 92, 2 px below the image, and is 8 px tall.
+							RectangleF rect = new RectangleF(left, cellHeight + top - num + 2, cellWidth, cellHeight - delta - length - 2);
 							grP.DrawString(caption, this.Font, textBrush, rect, format);
 						}
 
@@ -319,6 +312,8 @@ namespace PinUpForms
 					top += cellHeight;
 					rows++;
 				}
+				textBrush.Dispose();
+				format.Dispose();
 
 				// Drawn last so the highlight sits over images, borders and shadows.
 				if (m_selectedIndecies != null && m_selectedIndecies.Count > 0)
@@ -330,10 +325,10 @@ namespace PinUpForms
 		{
 			int index = LocationToImageIndex(e.X, e.Y);
 			
-			// The mask keeps the sign bit and the lowest bit of the returned value. Either bit set
-			// counts as the key being down.
-			bool bCtrlKeyDown = (Module.GetAsyncKeyState((int)Keys.ControlKey) & -32767) != 0;
-			bool bShiftKeyDown = (Module.GetAsyncKeyState((int)Keys.ShiftKey) & -32767) != 0;
+			// The high bit of the returned value is set while the key is down. The low bit only
+			// says that it was pressed since the last call, so it is masked off.
+			bool bCtrlKeyDown = (Module.GetAsyncKeyState((int)Keys.ControlKey) & 0x8000) != 0;
+			bool bShiftKeyDown = (Module.GetAsyncKeyState((int)Keys.ShiftKey) & 0x8000) != 0;
 
 			// Shift+Ctrl adds the span from the anchor. Shift alone replaces the selection with
 			// that span. Ctrl toggles one image, and a plain click selects one. SelectionChanged
@@ -371,6 +366,7 @@ namespace PinUpForms
 			
 			if (e.Clicks == 2)
 				Fire_DoubleClick(e);
+			base.OnMouseDown(e);
 		}
 
 		/// <summary>
@@ -518,6 +514,7 @@ namespace PinUpForms
 			System.Drawing.Drawing2D.LinearGradientBrush liBrush = 
 				new System.Drawing.Drawing2D.LinearGradientBrush(rect, shadow, Color.Transparent, 90);
 			grP.FillPolygon(liBrush, bottom);
+			liBrush.Dispose();
 
 			Point[] right = new Point[4];
 			right[0] = new Point(width + left, top + (offset*2));
@@ -528,6 +525,7 @@ namespace PinUpForms
 			rect = new Rectangle(width + left, offset + top, offset, height);
 			liBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rect, shadow, Color.Transparent, 0f);
 			grP.FillPolygon(liBrush, right);
+			liBrush.Dispose();
 
 			Point[] topleft = new Point[3];
 			topleft[0] = new Point(offset + left, (offset + (height + top)));
@@ -537,6 +535,7 @@ namespace PinUpForms
 			rect = new Rectangle(offset + left, height + top, offset, offset);
 			liBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rect, shadow, Color.Transparent, 180);
 			grP.FillPolygon(liBrush, topleft);
+			liBrush.Dispose();
 
 			Point[] topRight = new Point[3];
 			topRight[0] = new Point(width + left, top + (offset*2));
@@ -546,6 +545,7 @@ namespace PinUpForms
 			rect = new Rectangle(width + left, offset + top, offset, offset);
 			liBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rect, shadow, Color.Transparent, 270);
 			grP.FillPolygon(liBrush, topRight);
+			liBrush.Dispose();
 		}
 		#endregion
 

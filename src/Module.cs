@@ -158,6 +158,7 @@ internal unsafe partial class Module
         brush = new LinearGradientBrush(area, startColor, endColor, LinearGradientMode.Horizontal);
       }
       grP.FillRectangle(brush, area);
+      brush.Dispose();
     }
   }
 
@@ -177,6 +178,7 @@ internal unsafe partial class Module
       pen.Color = HSVToRGB(hue, saturation, brightness, 255);
       hue += step;
     }
+    pen.Dispose();
   }
 
   /// <summary>
@@ -416,7 +418,11 @@ internal unsafe partial class Module
       else if (ch > 0x10FFFF)
       {
         if (flags == StrictConversion)
+        {
+          --source;
           result = SourceIllegal;
+          break;
+        }
         else
           *target++ = 0xFFFD;
       }
@@ -519,7 +525,7 @@ internal unsafe partial class Module
         goto case 2;
       case 2:
         // This reads the second byte without moving the pointer. Its allowed range depends on the
-        // lead byte, which rules out overlong forms and code points above 0x10FFFF.
+        // lead byte, which rules out overlong forms, surrogates and code points above 0x10FFFF.
         a = *(srcptr - 1);
         if (a > 0xBF)
           return 0;
@@ -527,6 +533,10 @@ internal unsafe partial class Module
         {
           case 0xE0:
             if (a < 0xA0)
+              return 0;
+            break;
+          case 0xED:
+            if (a > 0x9F)
               return 0;
             break;
           case 0xF0:

@@ -260,6 +260,7 @@ namespace PinUpForms
 				{
 					components.Dispose();
 				}
+				m_ToolTip.Nuke();
 			}
 			base.Dispose( disposing );
 		}
@@ -370,7 +371,7 @@ namespace PinUpForms
 				int col = m_columnDefsP.XToCol(e.X);
 				int	row;
 				// Rows come from plain division, so with 18-pixel rows y = 40 is row 2. col is -1
-				// beyond the last column.
+				// beyond the last column, where a double click edits nothing.
 				row = e.Y / m_rowHeight;
 
 				// Any open edit is committed before the click is handled.
@@ -396,7 +397,7 @@ namespace PinUpForms
 						Capture = true;
 					}					
 				}
-				else if (e.Clicks == 2  &&  e.Button != MouseButtons.Right  &&  m_columnDefsP != null)
+				else if (e.Clicks == 2  &&  e.Button != MouseButtons.Right  &&  m_columnDefsP != null  &&  col != -1)
 				{
 					TableColumnDef colP = m_columnDefsP.GetColumnDef(col);
 					// GetType here is the column definition's own method compared with 0, not
@@ -409,6 +410,7 @@ namespace PinUpForms
 					}
 				}
 			}
+			base.OnMouseDown(e);
 		} // end OnMouseDown.
 
 		//-------------------------------------------------------------------------
@@ -443,6 +445,7 @@ namespace PinUpForms
 				Capture = false;
 				m_dragRow = -1;
 			}
+			base.OnMouseUp(e);
 		}
 
 		//-------------------------------------------------------------------------
@@ -480,11 +483,17 @@ namespace PinUpForms
 				virtual_mouse_button = 2;
 
 			// The high bit of GetAsyncKeyState is set while the key is down. If the button is
-			// already up, the drag ends here even when no mouse-up reached this control.
+			// already up, the drag ends here even when no mouse-up reached this control, and its
+			// insert line is erased.
 			if ((GetAsyncKeyState(virtual_mouse_button) & 0x8000) == 0)
 			{
 				Capture = false;
 				m_dragRow = -1;
+				if (m_prevMouseY != -1)
+				{
+					DrawInsertLine(m_prevMouseY);
+					m_prevMouseY = -1;
+				}
 			}
 
 			// Insert dragged row.

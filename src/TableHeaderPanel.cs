@@ -51,7 +51,8 @@ namespace PinUpForms
 
 				// Calculate font height.
 				if (value.Unit == GraphicsUnit.Point)
-					m_fontPixelHeight = (int)(this.CreateGraphics().DpiY * value.Size * 0.013888889F);
+					using (Graphics graphics = this.CreateGraphics())
+						m_fontPixelHeight = (int)(graphics.DpiY * value.Size * 0.013888889F);
 				else
 					m_fontPixelHeight = (int)value.Size;
 
@@ -69,10 +70,10 @@ namespace PinUpForms
 					Panel bodyPanelP = tablePanelP.BodyScrollPanel;
 					if (bodyPanelP != null)
 					{
-						// Starts the body scroll panel just below the header and takes the header
-						// height off its height.
+						// Starts the body scroll panel just below the header and gives it the rest of
+						// the table's height.
 						bodyPanelP.Top = Height;
-						bodyPanelP.Height -= Height;
+						bodyPanelP.Height = tablePanelP.ClientSize.Height - Height;
 					}
 				}
 			}
@@ -166,7 +167,10 @@ namespace PinUpForms
 					lineXPos = lineXPos + colWidth;
 					gP.DrawLine(linePen, lineXPos, 0, lineXPos, Height);
 				}
+				sBrush.Dispose();
+				format.Dispose();
 			}
+			linePen.Dispose();
 		} // end OnPaint.
 
 		//-------------------------------------------------------------------------
@@ -199,6 +203,7 @@ namespace PinUpForms
 						Capture = true;
 				}	
 			}
+			base.OnMouseDown(e);
 		}
 
 		//-------------------------------------------------------------------------
@@ -221,6 +226,7 @@ namespace PinUpForms
 
 				Capture = false;
 			}
+			base.OnMouseUp(e);
 		}
 
 		//-------------------------------------------------------------------------
@@ -257,6 +263,7 @@ namespace PinUpForms
 					}
 				}
 			}
+			base.OnMouseMove(e);
 		} // end OnMouseMove.
 
 		//-------------------------------------------------------------------------

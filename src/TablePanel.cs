@@ -150,16 +150,16 @@ namespace PinUpForms
 		// Private helper functions
 		private void PositionPanels ()
 		{
-			// The body shifts by the header height and its height changes by the same amount. With
-			// a 20-pixel header and a 200-pixel body, showing the header puts the body at y=20
-			// with height 180. Hiding it puts the body at y=0 with height 200.
+			// The body fills the control below the header, so calling this again changes nothing.
+			// With a 20-pixel header in a 200-pixel control, showing the header puts the body at
+			// y=20 with height 180. Hiding it puts the body at y=0 with height 200.
 			if (m_showHeaderPanel) {
 				bodyScrollPanel.Location = new Point (0, headerPanel.Size.Height);
-				bodyScrollPanel.Size = new Size (bodyScrollPanel.Width, bodyScrollPanel.Height - headerPanel.Size.Height);
+				bodyScrollPanel.Size = new Size (bodyScrollPanel.Width, ClientSize.Height - headerPanel.Size.Height);
 			}
 			else {
 				bodyScrollPanel.Location = new Point (0, 0);
-				bodyScrollPanel.Size = new Size (bodyScrollPanel.Width, bodyScrollPanel.Height + headerPanel.Size.Height);
+				bodyScrollPanel.Size = new Size (bodyScrollPanel.Width, ClientSize.Height);
 			}
 			bodyPanel.CalcSize ();
 			bodyPanel.Invalidate ();

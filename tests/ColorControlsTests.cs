@@ -27,6 +27,13 @@ public class ColorSliderTests
 			Assert.Equal(255, slider.Value);
 			Assert.Equal(2, changes);
 
+			// The track starts at Min.
+			slider.Min = 100;
+			slider.Max = 355;
+			Raise(slider, "OnMouseDown", Mouse(99, 15));
+			Assert.Equal(226, slider.Value);
+			Raise(slider, "OnMouseUp", Mouse(99, 15));
+
 			// A vertical slider has Max at the top.
 			Raise(vertical, "OnMouseDown", Mouse(15, 4));
 			Assert.Equal(255, vertical.Value);
@@ -48,6 +55,10 @@ public class ColorSliderTests
 			Near(Color.Red, bitmap.GetPixel(193, 17), 20);
 			// Value 128 puts the thumb's Control-coloured body at 191 * 128 / 255 + 4 = 99.
 			Assert.Equal(SystemColors.Control.ToArgb(), bitmap.GetPixel(99, 17).ToArgb());
+			slider.Min = 100;
+			slider.Max = 355;
+			slider.Value = 228;
+			Assert.Equal(SystemColors.Control.ToArgb(), Snapshot(slider).GetPixel(99, 17).ToArgb());
 
 			bitmap = Snapshot(vertical);
 			Near(Color.Blue, bitmap.GetPixel(17, 193), 20);

@@ -61,6 +61,10 @@ public class ImageChooserPanelTests
 	{
 		ImageChooserPanel panel = Panel(false);
 		panel.DropShadow = true;
+		Bitmap large = new Bitmap(100, 100);
+		using (Graphics g = Graphics.FromImage(large))
+			g.Clear(Color.Yellow);
+		panel.Images[4] = large;
 		using (Show(panel))
 		{
 			Bitmap bitmap = Snapshot(panel);
@@ -75,6 +79,10 @@ public class ImageChooserPanelTests
 				for (int y = 59; y < 70; y++)
 					caption |= bitmap.GetPixel(x, y).R < 100;
 			Assert.True(caption);
+
+			// An image larger than its cell is drawn inside that cell.
+			Near(Color.Yellow, bitmap.GetPixel(60 + 2, 70 + 2), 0);
+			Assert.Equal(background.ToArgb(), bitmap.GetPixel(55, 70 + 10).ToArgb());
 		}
 	}
 

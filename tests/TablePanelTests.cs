@@ -114,6 +114,8 @@ public class TablePanelTests
 			Assert.False(header.Visible);
 			Assert.Equal(0, table.BodyScrollPanel.Top);
 			Assert.Equal(250, table.BodyScrollPanel.Height);
+			table.ShowHeaderPanel = false;
+			Assert.Equal(250, table.BodyScrollPanel.Height);
 		}
 	}
 
@@ -203,6 +205,11 @@ public class TablePanelTests
 
 			// Only text cells are edited.
 			Raise(body, "OnMouseDown", Mouse(100, Y(table, 0), 2));
+			Assert.False(editBox.Visible);
+
+			// Nor is anything past the last column.
+			body.ColumnDefs.GetColumnDef(4).SetWidth(10);
+			Raise(body, "OnMouseDown", Mouse(215, Y(table, 0), 2));
 			Assert.False(editBox.Visible);
 		}
 	}
