@@ -234,12 +234,11 @@ namespace PinUpForms
 				int y = 0;
 				int left = 0;
 				int top = 0;
-				int j, num;
+				int j;
 				int length = 0;
 				int width = 0;
 				int imageWidth;
 				int imageHeight;
-				int delta;
 				int offset = 4;
 
 				Graphics grP = args.Graphics;
@@ -261,7 +260,6 @@ namespace PinUpForms
 				{
 					cols = 0;
 					left = 0;
-					num = 0;
 					
 					while (cols < m_numCols && j < m_imageList.Count)
 					{
@@ -295,12 +293,10 @@ namespace PinUpForms
 						{
 							caption = m_captions[j];
 
-							// The caption fills the space below the image, which is y tall.
-							delta = y;
-							num = y;
-							// With a 100x100 cell and a 60x80 image, y is 10, so the caption
-							// rectangle starts at top + 92, 2 px below the image, and is 8 px tall.
-							RectangleF rect = new RectangleF(left, cellHeight + top - num + 2, cellWidth, cellHeight - delta - length - 2);
+							// The caption fills the space below the image, which is y tall. With a
+							// 100x100 cell and a 60x80 image, y is 10, so the caption rectangle
+							// starts at top + 92, 2 px below the image, and is 8 px tall.
+							RectangleF rect = new RectangleF(left, cellHeight + top - y + 2, cellWidth, cellHeight - y - length - 2);
 							grP.DrawString(caption, this.Font, textBrush, rect, format);
 						}
 
