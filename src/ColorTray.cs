@@ -58,21 +58,21 @@ namespace PinUpForms
 			// 32 and adds 16 white. Neither size setter repaints or raises ContentsChange.
 			set
 			{
-				int numBeef;
+				int numKept;
 				if( m_numColumns * m_numRows < m_numColumns * value )
 				{
-					numBeef = m_numColumns * m_numRows;
+					numKept = m_numColumns * m_numRows;
 				}
 				else
 				{
-					numBeef = m_numColumns * value;
+					numKept = m_numColumns * value;
 				}
 				Color[] newColors = new Color[ m_numColumns * value ];
-				for( int i = 0; i < numBeef; i ++ )
+				for( int i = 0; i < numKept; i ++ )
 				{
 					newColors[ i ] = m_colors[ i ];
 				}
-				for( int i = numBeef; i < newColors.Length; i ++ )
+				for( int i = numKept; i < newColors.Length; i ++ )
 				{
 					newColors[ i ] = Color.White;
 				}
@@ -92,21 +92,21 @@ namespace PinUpForms
 			// new rows.
 			set
 			{
-				int numBeef;
+				int numKept;
 				if( m_numColumns * m_numRows < m_numRows * value )
 				{
-					numBeef = m_numColumns * m_numRows;
+					numKept = m_numColumns * m_numRows;
 				}
 				else
 				{
-					numBeef = m_numRows * value;
+					numKept = m_numRows * value;
 				}
 				Color[] newColors = new Color[ m_numRows * value ];
-				for( int i = 0; i < numBeef; i ++ )
+				for( int i = 0; i < numKept; i ++ )
 				{
 					newColors[ i ] = m_colors[ i ];
 				}
-				for( int i = numBeef; i < newColors.Length; i ++ )
+				for( int i = numKept; i < newColors.Length; i ++ )
 				{
 					newColors[ i ] = Color.White;
 				}
@@ -123,8 +123,7 @@ namespace PinUpForms
 		{
 			get
 			{
-				Color c = getColor( location.Y, location.X );
-				return c;
+				return getColor( location.Y, location.X );
 			}
 
 			set
@@ -144,8 +143,7 @@ namespace PinUpForms
 
 		public System.Drawing.Color GetColor( int row, int col )
 		{
-			Color color = m_colors[ m_numColumns * row + col ];
-			return color;
+			return m_colors[ m_numColumns * row + col ];
 		}
 
 		public void SetColor( int row, int col, Color color )
@@ -175,77 +173,69 @@ namespace PinUpForms
 
 			Pen blackPen = new Pen( Color.Black, 1 );
 			SolidBrush brush;
-			Color color;
 
 			float x, y;
-			float w, h;
-			int i, j;
+			int i;
 			int nLeft, nRight;
 			int nTop, nBot;
 			int fx, fy;
 
-			// Despite the names, xStep is the height of one row and x walks down the rows, while
-			// yStep is a column width and y walks across. Subtracting 1 puts the last grid line on
-			// the final pixel: Height 33 with 2 rows gives lines at 0, 16 and 32.
-			float xStep = ( ClientRectangle.Height - 1 ) / (float)m_numRows;
-			float yStep = ( ClientRectangle.Width - 1 ) / (float)m_numColumns;
+			// Subtracting 1 puts the last grid line on the final pixel: Height 33 with 2 rows gives
+			// lines at 0, 16 and 32.
+			float yStep = ( ClientRectangle.Height - 1 ) / (float)m_numRows;
+			float xStep = ( ClientRectangle.Width - 1 ) / (float)m_numColumns;
 
 			// Draw horizontal lines
-			x = 0;
-			nLeft = (int)ClientRectangle.Left;
-			nRight = (int)ClientRectangle.Right;
+			y = 0;
+			nLeft = ClientRectangle.Left;
+			nRight = ClientRectangle.Right;
 			for( i = 0; i <= m_numRows; i ++ )
 			{
-				fx = (int)x;
-				g.DrawLine( blackPen, nLeft, fx, nRight, fx );
-				x += xStep;
-			}
-
-			// Draw vertical lines
-			y = 0;
-			nTop = (int)ClientRectangle.Top;
-			nBot = (int)ClientRectangle.Bottom;
-			for( i = 0; i <= m_numColumns; i ++ )
-			{
 				fy = (int)y;
-				g.DrawLine( blackPen, fy, nTop, fy, nBot );
+				g.DrawLine( blackPen, nLeft, fy, nRight, fy );
 				y += yStep;
 			}
 
-			// Fill cells with color
-			color = getColor( 0, 0 );
-			brush = new SolidBrush( color );
+			// Draw vertical lines
 			x = 0;
+			nTop = ClientRectangle.Top;
+			nBot = ClientRectangle.Bottom;
+			for( i = 0; i <= m_numColumns; i ++ )
+			{
+				fx = (int)x;
+				g.DrawLine( blackPen, fx, nTop, fx, nBot );
+				x += xStep;
+			}
+
+			// Fill cells with color
+			brush = new SolidBrush( getColor( 0, 0 ) );
+			y = 0;
 			for( int r = 0; r < m_numRows; r ++ )
 			{
-				float yTop;
 				float yBot;
 				int yTopDev;
 				int yBotDev;
-				y = 0;
+				x = 0;
 				for( int c = 0; c < m_numColumns; c ++ )
 				{
-					yTop = x;
-					yTopDev = (int)yTop;
-					yBot = x + xStep;
+					yTopDev = (int)y;
+					yBot = y + yStep;
 					yBotDev = (int)yBot;
 					yBotDev -= yTopDev;
 					yBotDev -= 1;
 
 					yTopDev += 1;
 
-					color = getColor( r, c );
-					brush.Color = color;
-					float xLeft = y;
-					int xLeftDev = (int)xLeft;
-					float xRight = y + yStep;
+					brush.Color = getColor( r, c );
+					int xLeftDev = (int)x;
+					float xRight = x + xStep;
 					int xRightDev = (int)xRight;
 					// Each swatch starts one pixel past its top and left lines and stops before
 					// the next lines, so the grid stays visible.
 					g.FillRectangle( brush, xLeftDev + 1, yTopDev, xRightDev - xLeftDev - 1, yBotDev );
-					y += yStep;			
+					x += xStep;			
 				}
-				x += xStep;
+				y += yStep;
 			}
 			brush.Dispose();
 			blackPen.Dispose();
@@ -257,9 +247,8 @@ namespace PinUpForms
 			// drag ends, so a plain click also runs through it.
 			int colorIndex = positionToColorIndex( e.X, e.Y );
 			m_selectedColor = m_colors[ colorIndex ];
-			File_ColorSelected();
-			Color data = m_selectedColor;
-			DoDragDrop( new ColorDrag( this, data ), DragDropEffects.Copy );
+			Fire_ColorSelected();
+			DoDragDrop( new ColorDrag( this, m_selectedColor ), DragDropEffects.Copy );
 		}
 
 		private void ColorTray_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
@@ -267,14 +256,11 @@ namespace PinUpForms
 			System.Object objDropData = e.Data.GetData( ColorDrag.DataFormatName );
 			if( objDropData != null )
 			{
-				Point screenPoint = new Point( e.X, e.Y );
 				// Drag coordinates arrive in screen space and must be converted before the swatch
 				// can be found.
-				Point clientPoint = PointToClient( screenPoint );
-				Point location = clientPoint;
-				int colorIndex = positionToColorIndex( location.X, location.Y );
-				Color objectColor = ((ColorDrag)objDropData).GetColor();
-				m_colors[ colorIndex ] = objectColor;
+				Point clientPoint = PointToClient( new Point( e.X, e.Y ) );
+				int colorIndex = positionToColorIndex( clientPoint.X, clientPoint.Y );
+				m_colors[ colorIndex ] = ((ColorDrag)objDropData).GetColor();
 				Invalidate();
 				Fire_ContentsChange();
 			}
@@ -300,18 +286,16 @@ namespace PinUpForms
 
 		private System.Drawing.Color getColor( int row, int col )
 		{
-			Color color = m_colors[ m_numColumns * row + col ];
-			return color;
+			return m_colors[ m_numColumns * row + col ];
 		}
 
 		private int positionToColorIndex( int x, int y )
 		{
 			// With Width 320 and 16 columns, x = 45 falls in column 2, since 45 / 320 * 16 = 2.25
 			// is truncated.
-			int row = (int)( (double)y / (double)ClientRectangle.Height * (double)m_numRows );
-			int col = (int)( (double)x / (double)ClientRectangle.Width * (double)m_numColumns );
-			int index = m_numColumns * row + col;
-			return index;
+			int row = (int)( (double)y / ClientRectangle.Height * m_numRows );
+			int col = (int)( (double)x / ClientRectangle.Width * m_numColumns );
+			return m_numColumns * row + col;
 		}
 
 		private void Fire_ContentsChange()
@@ -322,7 +306,7 @@ namespace PinUpForms
 			}
 		}
 
-		private void File_ColorSelected()
+		private void Fire_ColorSelected()
 		{
 			if( ColorSelected != null )
 			{
