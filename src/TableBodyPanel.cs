@@ -148,36 +148,21 @@ namespace PinUpForms
 		public System.Drawing.Color RowColor
 		{
 			set { this.m_rowColor = value; }
-			get
-			{
-				Color color;
-				color = this.m_rowColor;
-				return color;
-			}
+			get { return this.m_rowColor; }
 		}
 
 		//-------------------------------------------------------------------------
 		public Color RowColorAlternate
 		{
 			set { this.m_rowColorAlternate = value; }
-			get
-			{
-				Color color;
-				color = this.m_rowColorAlternate;
-				return color;
-			}
+			get { return this.m_rowColorAlternate; }
 		}
 
 		//-------------------------------------------------------------------------
 		public Color RowColorSelected
 		{
 			set { this.m_rowColorSelected = value; }
-			get
-			{
-				Color color;
-				color = this.m_rowColorSelected;
-				return color;
-			}
+			get { return this.m_rowColorSelected; }
 		}
 
 		//-------------------------------------------------------------------------
@@ -213,8 +198,7 @@ namespace PinUpForms
 
 			int height = m_rowHeight * m_numRows;
 
-			Size tempSize = new Size(width, height);
-			Size = tempSize;
+			Size = new Size(width, height);
 		} // end CalcSize
 
 		//-------------------------------------------------------------------------
@@ -400,10 +384,9 @@ namespace PinUpForms
 				else if (e.Clicks == 2  &&  e.Button != MouseButtons.Right  &&  m_columnDefsP != null  &&  col != -1)
 				{
 					TableColumnDef colP = m_columnDefsP.GetColumnDef(col);
-					// GetType here is the column definition's own method compared with 0, not
-					// object.GetType. The edit box opens only when that value is 0 and the column
-					// allows editing.
-					if (colP.GetType() == 0  &&
+					// GetType here is the column definition's own method, not object.GetType. The
+					// edit box opens only on a text column that allows editing.
+					if (colP.GetType() == TableColumnDef.kColType_Text  &&
 						colP.CanEdit())
 					{
 						StartCellEdit(row, col);

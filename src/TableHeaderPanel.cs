@@ -67,13 +67,13 @@ namespace PinUpForms
 					// The control passed to SetTablePanel must be a TablePanel, or this cast
 					// throws.
 					TablePanel tablePanelP = (TablePanel)m_tablePanelP;
-					Panel bodyPanelP = tablePanelP.BodyScrollPanel;
-					if (bodyPanelP != null)
+					Panel bodyScrollPanelP = tablePanelP.BodyScrollPanel;
+					if (bodyScrollPanelP != null)
 					{
 						// Starts the body scroll panel just below the header and gives it the rest of
 						// the table's height.
-						bodyPanelP.Top = Height;
-						bodyPanelP.Height = tablePanelP.ClientSize.Height - Height;
+						bodyScrollPanelP.Top = Height;
+						bodyScrollPanelP.Height = tablePanelP.ClientSize.Height - Height;
 					}
 				}
 			}
@@ -133,7 +133,7 @@ namespace PinUpForms
 			Pen linePen = new Pen(Color.Gray, 1);
 			Rectangle outlineRect = ClientRectangle;
 			gP.DrawRectangle(linePen, outlineRect.Left, outlineRect.Top,
-				(int)(outlineRect.Width - 1), (int)(outlineRect.Height - 1));
+				outlineRect.Width - 1, outlineRect.Height - 1);
 
 			if (m_columnDefsP != null)
 			{
@@ -148,13 +148,13 @@ namespace PinUpForms
 					int textAlign = colDefP.GetTextAlign();
 					switch (textAlign)
 					{
-						case 0:
+						case (int)TableColumnDef.kTextAlign_Left:
 							format.Alignment = StringAlignment.Near;
 							break;
-						case 1:
+						case (int)TableColumnDef.kTextAligh_Center:
 							format.Alignment = StringAlignment.Center;
 							break;
-						case 2:
+						case (int)TableColumnDef.kTextAlign_Right:
 							format.Alignment = StringAlignment.Far;
 							break;
 					}
