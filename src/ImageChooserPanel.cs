@@ -235,7 +235,7 @@ namespace PinUpForms
 				int left = 0;
 				int top = 0;
 				int j;
-				int length = 0;
+				int height = 0;
 				int width = 0;
 				int imageWidth;
 				int imageHeight;
@@ -272,22 +272,22 @@ namespace PinUpForms
 							width = cellWidth;
 
 						if (imageHeight < cellHeight)
-							length = imageHeight;
+							height = imageHeight;
 						else
-							length = cellHeight;
+							height = cellHeight;
 
 						// Centring uses the drawn size: a 60 px image in a 100 px cell gets an
 						// offset of 20, and an image larger than the cell fills it from its corner.
 						x = (cellWidth - width)/2;
-						y = (cellHeight - length)/2;
+						y = (cellHeight - height)/2;
 
 						if (m_drawDropShadow)
 						{
-							DrawDropShadow(grP, x + left, y + top, width, length, offset);
+							DrawDropShadow(grP, x + left, y + top, width, height, offset);
 						}
 
-						grP.DrawImage((Image)m_imageList[j], left + x, top + y, width, length);
-						grP.DrawRectangle(m_thumbBorderPen, left + x, top + y, width - 1, length - 1);
+						grP.DrawImage((Image)m_imageList[j], left + x, top + y, width, height);
+						grP.DrawRectangle(m_thumbBorderPen, left + x, top + y, width - 1, height - 1);
 
 						if (m_captions != null && j < m_captions.Count)
 						{
@@ -296,7 +296,7 @@ namespace PinUpForms
 							// The caption fills the space below the image, which is y tall. With a
 							// 100x100 cell and a 60x80 image, y is 10, so the caption rectangle
 							// starts at top + 92, 2 px below the image, and is 8 px tall.
-							RectangleF rect = new RectangleF(left, cellHeight + top - y + 2, cellWidth, cellHeight - y - length - 2);
+							RectangleF rect = new RectangleF(left, cellHeight + top - y + 2, cellWidth, cellHeight - y - height - 2);
 							grP.DrawString(caption, this.Font, textBrush, rect, format);
 						}
 
@@ -433,9 +433,9 @@ namespace PinUpForms
 		private Point ImageIndexToCell(int index)
 		{
 			// Row-major: index 10 with 4 columns is X = 2 (column), Y = 2 (row).
-			int   i = index/m_numCols;
-			int	  j = index%m_numCols;
-			return new Point(j, i);
+			int row = index/m_numCols;
+			int col = index%m_numCols;
+			return new Point(col, row);
 		}
 
 		private void AddSelectedSpan(int index1, int index2)
