@@ -42,7 +42,7 @@ namespace PinUpForms
 					m_hue = value;
 					// The distance handed over is the radius scaled by saturation: radius 48 at
 					// saturation 0.5 gives 24.
-					m_cursorPos = Module.PointOnCircle(m_hue, (double)m_radius*m_saturation, m_centerPoint);
+					m_cursorPos = Module.PointOnCircle(m_hue, m_radius*m_saturation, m_centerPoint);
 					m_color = Module.HSVToRGB(m_hue, m_saturation, m_brightness, 255);
 					Invalidate();
 				}
@@ -65,7 +65,7 @@ namespace PinUpForms
 				if (m_saturation != value)
 				{
 					m_saturation = value;
-					m_cursorPos = Module.PointOnCircle(m_hue, (double)m_radius*m_saturation, m_centerPoint);
+					m_cursorPos = Module.PointOnCircle(m_hue, m_radius*m_saturation, m_centerPoint);
 					m_color = Module.HSVToRGB(m_hue, m_saturation, m_brightness, 255);
 					Invalidate();
 				}
@@ -91,10 +91,9 @@ namespace PinUpForms
 					// Brightness changes every colour on the wheel, so the bitmap is rebuilt at
 					// the next paint. Hue and saturation only move the cursor.
 					m_wheelDirty = true;
-					Point cursorPos = new Point(m_cursorPos.X, m_cursorPos.Y);
 					// PositionToColor also rewrites m_hue and m_saturation from the cursor
 					// position, so the hue ends up as whole degrees.
-					m_color = PositionToColor(cursorPos);
+					m_color = PositionToColor(m_cursorPos);
 					Invalidate();
 				}
 			}
@@ -252,7 +251,7 @@ namespace PinUpForms
 			}
 			else
 			{
-				angle = (int)(Math.Atan((double)pos.Y/(double)pos.X) * -360/(2.0*Math.PI));
+				angle = (int)(Math.Atan((double)pos.Y/pos.X) * -360/(2.0*Math.PI));
 				if (pos.X < 0)
 					angle += 180;
 
@@ -275,8 +274,7 @@ namespace PinUpForms
 			System.Drawing.Drawing2D.PathGradientBrush pthGrBrush = new System.Drawing.Drawing2D.PathGradientBrush(circle);
 			Color centerColor = Module.ScaleBrightness(Color.White, m_brightness);
 			pthGrBrush.CenterColor = centerColor;
-			PointF pointF = new PointF((float)center.X, (float)center.Y);
-			pthGrBrush.CenterPoint = pointF;
+			pthGrBrush.CenterPoint = new PointF(center.X, center.Y);
 
 			Color[] colors = new Color[1536];
 			colors.Initialize();
@@ -331,8 +329,7 @@ namespace PinUpForms
 			m_hue = angle;
 			m_saturation = radius;
 
-			Color color = Module.HSVToRGB(m_hue, m_saturation, m_brightness, 255);
-			return color;
+			return Module.HSVToRGB(m_hue, m_saturation, m_brightness, 255);
 		}
 
 		#endregion
