@@ -257,7 +257,6 @@ namespace PinUpForms
 			g.FillRectangle( brushBackground, ClientRectangle );
 			brushBackground.Dispose();
 
-			rectSlider = new Rectangle();
 			// The 4 px inset along the slider and the Width or Height minus 9 match the position
 			// conversions below, so the thumb lines up with the gradient.
 			if( m_isHorizontal )
@@ -284,9 +283,7 @@ namespace PinUpForms
 			}
 			else
 			{
-				Color maxColor = m_maxColor;
-				Color minColor = m_minColor;
-				Module.DrawGradient( g, ref rectSlider, minColor, maxColor, m_isHorizontal ? 0u : 1u );
+				Module.DrawGradient( g, ref rectSlider, m_minColor, m_maxColor, m_isHorizontal ? 0u : 1u );
 			}
 
 			// The dark outer and light inner outlines form the sunken frame around the gradient.
@@ -400,16 +397,14 @@ namespace PinUpForms
 		{
 			// This maps a value onto the inset track, Min at its left end. With Width 100 and range
 			// 0..255, value 128 gives 91 * 128 / 255 = 45.7, truncated to 45, plus 4 = 49.
-			int pos = (int) ( ( ( ClientRectangle.Width - 9 ) * ( value - m_min ) ) / (double)( m_max - m_min ) )  + 4;
-			return pos;
+			return (int) ( ( ( ClientRectangle.Width - 9 ) * ( value - m_min ) ) / (double)( m_max - m_min ) )  + 4;
 		}
 
 		private int LogPosToDevY( int value )
 		{
 			// Vertical sliders run upwards, so Max maps to y = 4 at the top. With Height 100 and
 			// range 0..255, value 0 maps to 91 + 4 = 95.
-			int pos = (int) ( ( ( ClientRectangle.Height - 9 ) * ( m_max - value ) ) / (double)( m_max - m_min )  ) + 4;
-			return pos;
+			return (int) ( ( ( ClientRectangle.Height - 9 ) * ( m_max - value ) ) / (double)( m_max - m_min )  ) + 4;
 		}
 
 		private int DevXToLogPos( int xPos )
@@ -417,16 +412,14 @@ namespace PinUpForms
 			// This is the inverse of LogPosToDevX and truncates toward zero. x = 49 with Width 100
 			// gives 45 / 91 * 255 = 126.1, so Min + 126 and not the Min + 128 drawn there. Points
 			// left of the inset give less than Min, which the Value setter clamps.
-			int logPos = m_min + (int)( (double)( xPos - 4 ) / (double)( ClientRectangle.Width - 9 ) * (double)( m_max - m_min ) );
-			return logPos;
+			return m_min + (int)( (double)( xPos - 4 ) / ( ClientRectangle.Width - 9 ) * ( m_max - m_min ) );
 		}
 
 		private int DevYToLogPos( int yPos )
 		{
 			// This is the inverse of LogPosToDevY. y = 4 gives Max, and points below the track
 			// give less than Min, which the Value setter clamps.
-			int logPos = m_max - (int)( (double)( yPos - 4 ) / (double)( ClientRectangle.Height - 9 ) * (double)( m_max - m_min ) );
-			return logPos;
+			return m_max - (int)( (double)( yPos - 4 ) / ( ClientRectangle.Height - 9 ) * ( m_max - m_min ) );
 		}
 
 
