@@ -285,12 +285,12 @@ internal unsafe partial class Module
 
   public static void RGBToHSV(byte rb, byte gb, byte bb, double* h, double* s, double* v)
   {
-    RGBToHSV((double)ByteToFloat(rb), (double)ByteToFloat(gb), (double)ByteToFloat(bb), h, s, v);
+    RGBToHSV(ByteToFloat(rb), ByteToFloat(gb), ByteToFloat(bb), h, s, v);
   }
 
   public static void RGBToHSV(Color color, double* h, double* s, double* v)
   {
-    RGBToHSV((double)ByteToFloat(color.R), (double)ByteToFloat(color.G), (double)ByteToFloat(color.B), h, s, v);
+    RGBToHSV(ByteToFloat(color.R), ByteToFloat(color.G), ByteToFloat(color.B), h, s, v);
   }
 
   /// <summary>
@@ -371,7 +371,7 @@ internal unsafe partial class Module
     for (int i = 0; i < count; i++)
     {
       // The hue is cut to a whole number of degrees before it is converted.
-      colors[i] = HSVToRGB((double)(int)(i * 360 / (double)count), 1d, bright, 255);
+      colors[i] = HSVToRGB((int)(i * 360 / (double)count), 1d, bright, 255);
     }
   }
 
@@ -679,12 +679,12 @@ internal unsafe partial class Module
     return false;
   }
 
-  public static bool WriteRegistryBinary(char* szSection, char* szName, byte* nValue, uint s)
+  public static bool WriteRegistryBinary(char* szSection, char* szName, byte* nValue, uint size)
   {
     IntPtr key = CreateRegistryKey(GetRegistryRoot(), szSection);
     if (key != IntPtr.Zero)
     {
-      int error = RegSetValueExW(key, szName, 0u, REG_BINARY, nValue, s);
+      int error = RegSetValueExW(key, szName, 0u, REG_BINARY, nValue, size);
       RegCloseKey(key);
       return error == 0;
     }
