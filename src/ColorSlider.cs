@@ -293,21 +293,21 @@ namespace PinUpForms
 			// Tick marks at 0, Max/2 and Max run from just outside the frame to the control edge.
 			if( m_isHorizontal )
 			{
-				int middlePos1 = LogPosToDevX( 0 );
-				g.DrawLine( SystemPens.ControlDark, middlePos1, rectSlider.Top - 3, middlePos1, 0 );
-				int middlePos2 = LogPosToDevX( m_max / 2 );
-				g.DrawLine( SystemPens.ControlDark, middlePos2, rectSlider.Top - 3, middlePos2, 0 );
-				int middlePos3 = LogPosToDevX( m_max );
-				g.DrawLine( SystemPens.ControlDark, middlePos3, rectSlider.Top - 3, middlePos3, 0 );
+				int zeroTickPos = LogPosToDevX( 0 );
+				g.DrawLine( SystemPens.ControlDark, zeroTickPos, rectSlider.Top - 3, zeroTickPos, 0 );
+				int halfTickPos = LogPosToDevX( m_max / 2 );
+				g.DrawLine( SystemPens.ControlDark, halfTickPos, rectSlider.Top - 3, halfTickPos, 0 );
+				int maxTickPos = LogPosToDevX( m_max );
+				g.DrawLine( SystemPens.ControlDark, maxTickPos, rectSlider.Top - 3, maxTickPos, 0 );
 			}
 			else
 			{
-				int middlePos1 = LogPosToDevY( 0 );
-				g.DrawLine( SystemPens.ControlDark, 0, middlePos1, rectSlider.Left - 3, middlePos1 );
-				int middlePos2 = LogPosToDevY( m_max / 2 );
-				g.DrawLine( SystemPens.ControlDark, 0, middlePos2, rectSlider.Left - 3, middlePos2 );
-				int middlePos3 = LogPosToDevY( m_max );
-				g.DrawLine( SystemPens.ControlDark, 0, middlePos3, rectSlider.Left - 3, middlePos3 );
+				int zeroTickPos = LogPosToDevY( 0 );
+				g.DrawLine( SystemPens.ControlDark, 0, zeroTickPos, rectSlider.Left - 3, zeroTickPos );
+				int halfTickPos = LogPosToDevY( m_max / 2 );
+				g.DrawLine( SystemPens.ControlDark, 0, halfTickPos, rectSlider.Left - 3, halfTickPos );
+				int maxTickPos = LogPosToDevY( m_max );
+				g.DrawLine( SystemPens.ControlDark, 0, maxTickPos, rectSlider.Left - 3, maxTickPos );
 			}
 
 			if( m_isHorizontal )
